@@ -150,6 +150,14 @@ namespace Nexus.TPI
             return 0;
         }
 
+        /// <summary>
+        /// Gives a new RecordAccess over this capture's records; dispose it when done.
+        /// </summary>
+        public RecordAccess GetRecordAccess()
+        {
+            return new RecordAccess(data.CreateRecordAccessObject());
+        }
+
         protected Tektronix.LogicAnalyzer.Common.IAcquisitionData data;
     }
 }

@@ -23,5 +23,9 @@ namespace Nexus.TPI
 		public LARunControlException(Reason reason, string message):base(message){
 			this.reason = reason;
 		}
+
+		public Reason ErrorReason{
+			get{ return reason; }
+		}
 	}
 }

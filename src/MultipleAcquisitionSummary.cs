@@ -185,8 +185,7 @@ namespace Nexus.TPI
 
             bool needsUpdating = false;
             // Each group has a MINIMUM and a MAXIMUM item, so a group is matched twice in the
-            // inner loop. A replaced item is moved to the end of the list, which is why the loop
-            // stops with break once it changes the list.
+            // inner loop. A replaced item keeps its place in the list, so both are checked.
             for (int i = 0; i < stats.GroupLength; ++i)
             {
                 bool found = false;
@@ -199,13 +198,12 @@ namespace Nexus.TPI
                         if (item.ValueType == MultipleAcquisitionItem.Type.MINIMUM)
                         {
                             // -1 means the group has fewer than two activities in this
-                            // acquisition, so it must not replace a stored minimum.
-                            if (stats.GetMinimum(i).Value != -1 && item.Value > stats.GetMinimum(i).Value)
+                            // acquisition, so it must not replace a stored minimum; a stored -1
+                            // is replaced by the first real minimum.
+                            if (stats.GetMinimum(i).Value != -1 && (item.Value == -1 || item.Value > stats.GetMinimum(i).Value))
                             {
                                 needsUpdating = true;
-                                items.RemoveAt(j);
-                                items.Add(new MultipleAcquisitionItem(acquisitionNumber, stats.GetGroupName(i), MultipleAcquisitionItem.Type.MINIMUM, stats.GetMinimum(i).Value));
-                                break;
+                                items[j] = new MultipleAcquisitionItem(acquisitionNumber, stats.GetGroupName(i), MultipleAcquisitionItem.Type.MINIMUM, stats.GetMinimum(i).Value);
                             }
                         }
                         else if (item.ValueType == MultipleAcquisitionItem.Type.MAXIMUM)
@@ -215,9 +213,7 @@ namespace Nexus.TPI
                             if (item.Value < stats.GetMaximum(i).Value)
                             {
                                 needsUpdating = true;
-                                items.RemoveAt(j);
-                                items.Add(new MultipleAcquisitionItem(acquisitionNumber, stats.GetGroupName(i), MultipleAcquisitionItem.Type.MAXIMUM, stats.GetMaximum(i).Value));
-                                break;
+                                items[j] = new MultipleAcquisitionItem(acquisitionNumber, stats.GetGroupName(i), MultipleAcquisitionItem.Type.MAXIMUM, stats.GetMaximum(i).Value);
                             }
                         }
                     }
@@ -227,7 +223,7 @@ namespace Nexus.TPI
                 {
                     needsUpdating = true;
                     // A first sighting stores both extremes, even -1 sentinels; a later real
-                    // minimum then never replaces a -1, because -1 is already lower.
+                    // minimum or maximum replaces a -1.
                     items.Add(new MultipleAcquisitionItem(acquisitionNumber, stats.GetGroupName(i), MultipleAcquisitionItem.Type.MINIMUM, stats.GetMinimum(i).Value));
                     items.Add(new MultipleAcquisitionItem(acquisitionNumber, stats.GetGroupName(i), MultipleAcquisitionItem.Type.MAXIMUM, stats.GetMaximum(i).Value));
                 }

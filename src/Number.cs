@@ -146,7 +146,7 @@ namespace Nexus.TPI {
             // The last character is the least significant bit. Only '1' sets a value bit and only
             // 'x' or 'X' sets a mask bit; '0' and any other character leave both clear.
             for (int i = (s.Length - 1); i >= 0; i--) {
-                if (i % 32 == 0 && i != 0) {
+                if ((s.Length - 1 - i) % 32 == 0 && i != (s.Length - 1)) {
                     index++;
                 }
                 bit <<= 1;
@@ -214,7 +214,7 @@ namespace Nexus.TPI {
             }
             int i2;
             int x;
-            for (i = 1; i < (newLength - 1); i++) {
+            for (i = 1; i < newLength && by_mod != 0; i++) {
                 // Casting through int leaves the same bit pattern an unsigned shift would; these
                 // are the low bits of the higher word moving into the top of the word below.
                 i2 = (int)newValue [i] << (32 - by_mod);
@@ -228,8 +228,8 @@ namespace Nexus.TPI {
             }
 
             // The top by % 32 bits of the highest mask word are set, so positions filled from
-            // above are marked don't care; by = 4 gives 0xF0000000.
-            if (Mask.Length > 0) {
+            // above are marked don't care; by = 4 gives 0xF0000000, by = 32 sets none.
+            if (Mask.Length > 0 && by_mod != 0) {
                 uint y = uint.MaxValue;
                 y = y >> (32 - by_mod);
                 y = y << (32 - by_mod);
@@ -271,7 +271,7 @@ namespace Nexus.TPI {
             }
             for (int i = (small.Value.Length - 1); i >= 0; i--) {
                 if (big.Value [i] != small.Value [i]) {
-                    if (bigger) {
+                    if (bigger == (big.Value [i] > small.Value [i])) {
                         return (1);
                     } else {
                         return (-1);
@@ -299,9 +299,10 @@ namespace Nexus.TPI {
             // Bits set in either mask are excluded. With this = 0xA masked by 0x3 and two = 0x9
             // unmasked, the compare mask is 0xFFFFFFFC, both sides reduce to 0x8, and the result
             // is true.
-            uint[] comparemask = OrUIntArray (this.Mask, two.Mask);
-            // OrUIntArray always allocates a new array, so negating it in place leaves both Mask
-            // arrays unchanged.
+            // Words missing from the masks have no don't-care bits, so the compare mask covers
+            // every word of both values. OrUIntArray always allocates a new array, so negating it
+            // in place leaves both Mask arrays unchanged.
+            uint[] comparemask = OrUIntArray (OrUIntArray (this.Mask, two.Mask), new uint[Math.Max (this.Value.Length, two.Value.Length)]);
             NegateUIntArray (comparemask);
             uint[] andthis = AndUIntArray (comparemask, this.Value);
             uint[] andtwo = AndUIntArray (comparemask, two.Value);
@@ -382,36 +383,25 @@ namespace Nexus.TPI {
         /// </summary>
         /// <returns>1010 1xxx 1101 (base two)</returns>
         public string ToSymbolString() {
-            // Needs Mask to have at least as many words as Value, since Mask[i] is read for every
-            // word; the (uint, uint) and bit-string constructors give that.
+            // A mask shorter than Value, or none, has no don't-care bits in the missing words.
             string valString = "";
             string maskString = "";
             string result = "";
 
-            // parse the value and the mask into strings of 1's and 0's
-            for (int i = 0; i < this.Value.Length; i++) {
-                result = Value [i].ToString ("x");
-                // ToString("x") already omits leading zero digits of a word. Only the leading hex
-                // digit of word 0 also drops its leading zero bits; every other digit is widened
-                // to four binary characters.
-                if (i == 0) {
-                    valString += HexCharacterToBinaryString (result [0], false);
-                } else {
-                    valString += HexCharacterToBinaryString (result [0], true);
-                }
-                for (int j = 1; j < result.Length; j++) {
+            // parse the value and the mask into strings of 1's and 0's, the most significant
+            // word first, each word widened to 32 binary characters; leading zeros are dropped
+            for (int i = (this.Value.Length - 1); i >= 0; i--) {
+                result = Value [i].ToString ("x8");
+                for (int j = 0; j < result.Length; j++) {
                     valString += HexCharacterToBinaryString (result [j], true);
                 }
-                result = Mask [i].ToString ("x");
-                if (i == 0) {
-                    maskString += HexCharacterToBinaryString (result [0], false);
-                } else {
-                    maskString += HexCharacterToBinaryString (result [0], true);
-                }
-                for (int j = 1; j < result.Length; j++) {
+                result = (i < Mask.Length ? Mask [i] : 0).ToString ("x8");
+                for (int j = 0; j < result.Length; j++) {
                     maskString += HexCharacterToBinaryString (result [j], true);
                 }
             }
+            valString = valString.TrimStart ('0');
+            maskString = maskString.TrimStart ('0');
 
             // check the masks
             int diff = 0;
@@ -436,7 +426,6 @@ namespace Nexus.TPI {
             // bits in a string, and the rest of the stuff in the bits string
 
             result = "";
-            int left = 0;
             for(int i = 0; i < (valString.Length) ; i++) {
                 // A mask bit of 1 prints as x whatever the value bit is.
                 if(maskString[i] == '1') {
@@ -444,10 +433,8 @@ namespace Nexus.TPI {
                 } else {
                     result += valString[i];
                 }
-                if(i == (valString.Length % 4) - 1) {
-                    result += " ";
-                    left = i;
-                } else if((i + left) % 4 == 0) {
+                // Groups of four are counted from the least significant bit.
+                if((valString.Length - 1 - i) % 4 == 0 && i != (valString.Length - 1)) {
                     result += " ";
                 }
             }

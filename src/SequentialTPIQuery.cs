@@ -41,8 +41,8 @@ namespace Nexus.TPI
 			
 			access = acquisitionData.CreateRecordAccessObject();
 			access.DataSet = this.dataset;
-			// The count is always read from the Main set, whatever data set was chosen.
-			numberOfSamples = access.NumberOfRecords(Tektronix.LogicAnalyzer.Common.DataSetValue.Main);
+			// The count is read from the chosen data set.
+			numberOfSamples = access.NumberOfRecords(this.dataset);
 			groups = groupsToRetrieveDataFrom;
 			samplesPerRequest = 10000;
 			// -1 marks the cache as empty, so the first read always fetches.
@@ -73,6 +73,22 @@ namespace Nexus.TPI
 			firstSampleInMemory = index;
 			// With 10000 per request, a fetch at 20000 caches samples 20000 to 29999.
 			lastSampleInMemory = index + samplesPerRequest - 1;
+		}
+
+		/// <summary>
+		/// Reads the requested group at sample index from the cached block: its bytes come most
+		/// significant first, and word 0 of the result holds the least significant 32 bits.
+		/// </summary>
+		private Number GetNumber(long index){
+			int start = (int)(index - firstSampleInMemory) * bytesPerSample + groupBytePositionWithinSample;
+			for(int word = 0; word < data.Length; word++){
+				data[word] = 0;
+			}
+			for(int b = 0; b < groupRequestedByteSize; b++){
+				// b counts bytes from the least significant end of the group.
+				data[b / 4] |= (uint)localMemory[start + groupRequestedByteSize - 1 - b] << (8 * (b % 4));
+			}
+			return new Number(data);
 		}
 
 		public void SetGroup(int groupIndex){

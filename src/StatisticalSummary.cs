@@ -122,6 +122,42 @@ namespace Nexus.TPI
         }
 
         /// <summary>
+        /// Update the statistics of the group at groupIndex. The first activity after the start or
+        /// a ResetActivityState only marks the time; each later one adds the interval since the
+        /// previous activity.
+        /// </summary>
+        public void ActivityAt(int groupIndex, long sampleNumber, decimal timestamp)
+        {
+            ++totalNumberOfOccurences[groupIndex];
+            if (first[groupIndex])
+            {
+                first[groupIndex] = false;
+            }
+            else
+            {
+                decimal difference = timestamp - lastTimestamp[groupIndex];
+                second[groupIndex] = false;
+                totalTimes[groupIndex] += difference;
+                ++counts[groupIndex];
+                sumOfSquares[groupIndex] += (double)(difference * difference);
+                if (difference < minimumTimes[groupIndex])
+                {
+                    minimumTimes[groupIndex] = difference;
+                    minimumTimeSampleNumbers[0, groupIndex] = lastSampleNumbers[groupIndex];
+                    minimumTimeSampleNumbers[1, groupIndex] = sampleNumber;
+                }
+                if (difference > maximumTimes[groupIndex])
+                {
+                    maximumTimes[groupIndex] = difference;
+                    maximumTimeSampleNumbers[0, groupIndex] = lastSampleNumbers[groupIndex];
+                    maximumTimeSampleNumbers[1, groupIndex] = sampleNumber;
+                }
+            }
+            lastTimestamp[groupIndex] = timestamp;
+            lastSampleNumbers[groupIndex] = sampleNumber;
+        }
+
+        /// <summary>
         /// Get the group name whose statistics would be tracked at a given offset
         /// </summary>
         public string GetGroupName(int groupIndex)

@@ -186,10 +186,12 @@ namespace Nexus.TPI
 		}
 
 		private void system_Defaulted(object sender, EventArgs e){
+			ReInitialize();
 			if(Defaulted != null) Defaulted(sender, e);
 		}
 
 		private void system_DataSourcesChanged(object sender, Tektronix.LogicAnalyzer.TpiNet.SystemCollectionEventArgs e){
+			ReInitialize();
 			if(DataSourcesChanged != null) DataSourcesChanged(sender, e);
 		}
 

@@ -192,6 +192,14 @@ namespace Nexus.TPI
             Increment(GetGroupIndex(groupName), timestamp);
         }
 
+        /// <summary>
+        /// Count one activity of the group at groupIndex in the bucket that holds timestamp
+        /// </summary>
+        public void Increment(int groupIndex, decimal timestamp)
+        {
+            ++counts[groupIndex, TimestampToCountLocation(timestamp)];
+        }
+
         private UtilizationSummary(int storageSize, long memoryLength, decimal firstSampleTimestamp, decimal lastSampleTimestamp)
         {
         }

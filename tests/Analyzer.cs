@@ -1,0 +1,58 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Nexus.TPI.Tests
+{
+    /// <summary>
+    /// The tests' description file, TpiNetRemoteClient.config, and the samples it holds.
+    /// </summary>
+    internal static class Analyzer
+    {
+        internal static readonly string ConfigPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TpiNetRemoteClient.config");
+
+        internal static TLA Connect()
+        {
+            return new TLA(ConfigPath);
+        }
+
+        /// <summary>
+        /// The sample lines ("time bits") of the module with this user name.
+        /// </summary>
+        internal static string[][] Samples(string module)
+        {
+            List<string[]> samples = new List<string[]>();
+            bool inModule = false;
+            foreach (string line in File.ReadAllLines(ConfigPath))
+            {
+                if (line.StartsWith("module ")) inModule = line == "module " + module;
+                else if (inModule && char.IsDigit(line[0])) samples.Add(line.Split(' '));
+            }
+            return samples.ToArray();
+        }
+
+        internal static decimal Time(int sample)
+        {
+            return decimal.Parse(Samples("LA 1")[sample][0], CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// The value of count channels of LA 1 from channel first on, the first the highest bit.
+        /// </summary>
+        internal static ulong Value(int sample, int first, int count)
+        {
+            return Convert.ToUInt64(Samples("LA 1")[sample][1].Substring(first, count), 2);
+        }
+
+        internal static string TempFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+    }
+}
