@@ -33,6 +33,14 @@ namespace Tektronix.LogicAnalyzer.TpiNet
             get { return Samples.Count; }
         }
 
+        /// <summary>
+        /// The samples before the trigger; the trigger sample is the first after them.
+        /// </summary>
+        internal int Prefill
+        {
+            get { return Count * TriggerPercent / 100; }
+        }
+
         public DateTime AcquisitionDate { get; private set; }
 
         public TriggerReasonValue TriggerReason
@@ -40,12 +48,9 @@ namespace Tektronix.LogicAnalyzer.TpiNet
             get { return Count == 0 ? TriggerReasonValue.NoTrigger : TriggerReasonValue.ModuleTrigger; }
         }
 
-        /// <summary>
-        /// The time of the trigger sample, the first after the prefill.
-        /// </summary>
         public decimal SystemTriggerTime
         {
-            get { return Count == 0 ? 0 : Samples[Count * TriggerPercent / 100].Time; }
+            get { return Count == 0 ? 0 : Samples[Prefill].Time; }
         }
 
         public decimal FrameTimeOffset

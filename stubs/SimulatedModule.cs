@@ -320,13 +320,12 @@ namespace Tektronix.LogicAnalyzer.TpiNet
 
         long IDetailedStatus.TimebaseTriggerPrefill(DataSetValue dataSet)
         {
-            return ((IDetailedStatus)this).TimebaseSampleDepth(dataSet) * SimulatedAcquisition.TriggerPercent / 100;
+            return dataSet == DataSetValue.Main ? Acquisition.Prefill : 0;
         }
 
         long IDetailedStatus.TimebaseTriggerPostfill(DataSetValue dataSet)
         {
-            IDetailedStatus status = this;
-            return status.TimebaseSampleDepth(dataSet) - status.TimebaseTriggerPrefill(dataSet);
+            return dataSet == DataSetValue.Main ? Acquisition.Count - Acquisition.Prefill : 0;
         }
     }
 

@@ -15,6 +15,8 @@ namespace Nexus.TPI.Tests
     {
         internal static readonly string ConfigPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TpiNetRemoteClient.config");
 
+        private static readonly string[][] FirstModuleSamples = Samples("LA 1");
+
         internal static TLA Connect()
         {
             return new TLA(ConfigPath);
@@ -37,7 +39,7 @@ namespace Nexus.TPI.Tests
 
         internal static decimal Time(int sample)
         {
-            return decimal.Parse(Samples("LA 1")[sample][0], CultureInfo.InvariantCulture);
+            return decimal.Parse(FirstModuleSamples[sample][0], CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -45,7 +47,17 @@ namespace Nexus.TPI.Tests
         /// </summary>
         internal static ulong Value(int sample, int first, int count)
         {
-            return Convert.ToUInt64(Samples("LA 1")[sample][1].Substring(first, count), 2);
+            return Convert.ToUInt64(FirstModuleSamples[sample][1].Substring(first, count), 2);
+        }
+
+        /// <summary>
+        /// A description file of one more module, LA 3, in a new temporary folder.
+        /// </summary>
+        internal static string ThirdModuleFile()
+        {
+            string path = Path.Combine(TempFolder(), "extra.config");
+            File.WriteAllText(path, "module LA 3\nchannels C0:0\n0 1\n");
+            return path;
         }
 
         internal static string TempFolder()

@@ -52,11 +52,9 @@ namespace Nexus.TPI.Tests
         {
             TLA tla = Analyzer.Connect();
             SimulatedTlaSystem system = (SimulatedTlaSystem)tla.ITlaSystem;
-            string extra = Path.Combine(Analyzer.TempFolder(), "extra.config");
-            File.WriteAllText(extra, "module LA 3\nchannels C0:0\n0 1\n");
             int seen = 0;
             tla.DataSourcesChanged += (s, e) => seen = tla.GetLAModules().Length;
-            system.Load(extra);
+            system.Load(Analyzer.ThirdModuleFile());
             Assert.Equal(3, seen);
 
             LAModule before = tla.GetLAModules()[0];
@@ -77,9 +75,7 @@ namespace Nexus.TPI.Tests
             Assert.Same(tpi.Modules[1], tpi.GetModuleBySupportPackage("Generic"));
             Assert.Null(tpi.GetModuleBySupportPackage("P6999"));
 
-            string extra = Path.Combine(Analyzer.TempFolder(), "extra.config");
-            File.WriteAllText(extra, "module LA 3\n");
-            system.Load(extra);
+            system.Load(Analyzer.ThirdModuleFile());
             Assert.Equal(2, tpi.DataSources.Count);
 
             string[] labels = TPI.TriggerAction.GetHumanReadableTriggerActions();

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Nexus.TPI.GUI;
 using Tektronix.LogicAnalyzer.TpiNet;
@@ -22,9 +21,7 @@ namespace Nexus.TPI.Tests
                 ((SimulatedModule)system.DataSources[1]).UserName = "Bus";
                 Assert.Equal("Bus(1)", box.Items[1]);
 
-                string extra = Path.Combine(Analyzer.TempFolder(), "extra.config");
-                File.WriteAllText(extra, "module LA 3\nchannels C0:0\n0 1\n");
-                system.Load(extra);
+                system.Load(Analyzer.ThirdModuleFile());
                 Assert.Equal("LA 3(1)", box.Items[2]);
                 Assert.Equal(3, tla.GetLAModules().Length);
 
