@@ -132,19 +132,20 @@ namespace Nexus.TPI
         /// </summary>
         public long NumberOfRecords(DataSetValue dataset)
         {
+            Tektronix.LogicAnalyzer.Common.IRecordAccess access = null;
             try
             {
-                Tektronix.LogicAnalyzer.Common.IRecordAccess access = ((Tektronix.LogicAnalyzer.Common.IRecordAccess)
+                access = ((Tektronix.LogicAnalyzer.Common.IRecordAccess)
                     data.CreateRecordAccessObject());
                 long records = access.NumberOfRecords(TPIUtils.ToTekDataset(dataset));
-                // The record access object is released here only on success; if NumberOfRecords
-                // throws, it is left undisposed.
                 access.Dispose();
                 access = null;
                 return records;
             }
             catch
             {
+                // The record access object is released on failure too.
+                if (access != null) access.Dispose();
             }
 
             return 0;

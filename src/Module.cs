@@ -415,7 +415,12 @@ namespace Nexus.TPI
 
     private void SendGroupsChangedEventAfterPause()
     {
-      GroupsChanged();
+      // Read once: the last subscriber may have left since the thread was started.
+      BlankEventHandler groupsChanged = GroupsChanged;
+      if (groupsChanged != null)
+      {
+        groupsChanged();
+      }
     }
     #endregion remote event handlers
     #endregion event handling

@@ -231,11 +231,10 @@ namespace Nexus.TPI
                 found = false;
             }
 
-            if (needsUpdating)
+            if (needsUpdating && this.path != null && this.path.Directory.Exists)
             {
                 // When a record changes, the whole instrument state is saved next to Path under
-                // the current acquisition number. This needs Path to be set and does not check
-                // that its directory exists.
+                // the current acquisition number; without Path or its directory nothing is saved.
                 tla.ITlaSystem.SaveSystem(this.path.Directory.FullName + "\\" + acquisitionNumber + ".tla", "Auto-Save by ZENVODOR-PERFSW", Tektronix.LogicAnalyzer.TpiNet.SaveDataOptions.ALL_ACQUISITIONS_SINGLE_FILE);
             }
 
@@ -252,7 +251,7 @@ namespace Nexus.TPI
             try
             {
                 // If the directory is missing, nothing is written and no error is shown.
-                if (this.path.Directory.Exists)
+                if (this.path != null && this.path.Directory.Exists)
                 {
                     // FileMode.Create replaces any earlier summary file completely.
                     fileStream = new System.IO.FileStream(this.path.FullName, FileMode.Create);

@@ -583,8 +583,9 @@ namespace Nexus.TPI {
                 }
                 ulong result = 0;
                 int shift = 0;
-                for (int i = 0; i < Value.Length; i++) {
-                    // Word i lands at bit 32 * i: {1, 2} gives 0x0000000200000001.
+                for (int i = 0; i < Value.Length && shift < 64; i++) {
+                    // Word i lands at bit 32 * i: {1, 2} gives 0x0000000200000001. Words from the
+                    // third on lie beyond 64 bits and are left out.
                     result += (ulong)Value [i] << shift;
                     shift += 32;
                 }

@@ -32,7 +32,7 @@ namespace Nexus.TPI {
         }
 
         public override int GetHashCode() {
-            return base.GetHashCode();
+            return Name.GetHashCode();
         }
 
         /// <summary>

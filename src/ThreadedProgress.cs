@@ -33,9 +33,11 @@ namespace Nexus.TPI
 			// Truncates toward zero, e.g. 2 of 3 gives 66. A zero denominator yields NaN or
 			// infinity, whose int cast is unspecified.
 			int percent = (int) ((n / d) * 100.0);
-			if (null != this.mProgressUpdate)
+			// Read once, so a handler removed on another thread meanwhile cannot leave it null.
+			ProgressUpdate progressUpdate = this.mProgressUpdate;
+			if (null != progressUpdate)
 			{
-				this.mProgressUpdate(percent);
+				progressUpdate(percent);
 			}
 		}
 

@@ -89,14 +89,14 @@ namespace Nexus.TPI
 		}
 
         /// <summary>
-        /// Holds a single element, the whole name array, not one entry per group.
+        /// Holds one entry per group name.
         /// </summary>
         public ArrayList GroupNamesAsCollection
         {
             get
             {
                 ArrayList t = new ArrayList(1);
-                t.Add(GroupNames);
+                t.AddRange(GroupNames);
                 return t;
             }
         }

@@ -32,6 +32,12 @@ namespace Nexus.TPI.Tests
                 box.OnLAModuleChange += (s, e) => chosen = e.laModule;
                 box.SelectedIndex = 1;
                 Assert.Equal("LA 2", chosen.UserName);
+
+                box.TLA = Analyzer.Connect();
+                int selections = 0;
+                box.OnLAModuleChange += (s, e) => selections++;
+                box.SelectedIndex = 0;
+                Assert.Equal(1, selections);
             }
         }
 

@@ -54,6 +54,7 @@ namespace Nexus.TPI.Tests
             Assert.Equal(2, summary.MaxValue);
             Assert.Equal(3, summary.TimestampToCountLocation(0.9m));
             Assert.Empty(summary.Results("C"));
+            Assert.Equal(new object[] { "A", "B" }, summary.GroupNamesAsCollection.ToArray());
         }
 
         [Fact]
@@ -91,6 +92,13 @@ namespace Nexus.TPI.Tests
             multiple.Reset();
             Assert.Empty(multiple.Items);
             Assert.Equal(0, multiple.TotalAcquisitionCount);
+
+            MultipleAcquisitionSummary unsaved = new MultipleAcquisitionSummary(tla);
+            unsaved.AddAcquisitionResults(first, new UtilizationSummary(2, 0m, 20m, "A", "B"));
+            unsaved.Path = new FileInfo(Path.Combine(folder, "missing", "summary.bin"));
+            unsaved.AddAcquisitionResults(second, secondUtilization);
+            Assert.Equal(2, unsaved.TotalAcquisitionCount);
+            Assert.Same(second, unsaved.GetStatistics(1));
         }
 
         [Fact]

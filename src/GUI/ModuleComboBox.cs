@@ -41,8 +41,7 @@ namespace Nexus.TPI.GUI
 				mod.UserNameChanged += new EventHandler(m_UserNameChanged);
 				mod.ValidityChanged += new EventHandler(m_ValidityChanged);
 			}
-			// Wired only here, so setting TLA a second time adds a second copy of this handler and
-			// each selection is reported twice.
+			// Wired only here; the TLA setter unwires it first, so each selection is reported once.
 			SelectedIndexChanged += new EventHandler(ModuleComboBox_SelectedIndexChanged);
 			UserNameUpdate();
 		}
@@ -110,8 +109,17 @@ namespace Nexus.TPI.GUI
 			set
 			{
 				// A null value is ignored, so the box keeps any earlier connection and its
-				// subscriptions.
+				// subscriptions. Otherwise the earlier connection and its modules are unwired first.
 				if(value != null){
+					if(tla != null){
+						foreach(LAModule mod in mods){
+							mod.UserNameChanged -= new EventHandler(m_UserNameChanged);
+							mod.ValidityChanged -= new EventHandler(m_ValidityChanged);
+						}
+						tla.Defaulted -= new EventHandler(tla_Defaulted);
+						tla.DataSourcesChanged -= new EventHandler(tla_DataSourcesChanged);
+						SelectedIndexChanged -= new EventHandler(ModuleComboBox_SelectedIndexChanged);
+					}
 					tla = value;
 					Initialize();
 				}
